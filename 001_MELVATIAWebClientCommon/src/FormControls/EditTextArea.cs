@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using System.Reflection;
 using MELVATIA.Common.Extensions;
-using MELVATIA.Model.Constants;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 

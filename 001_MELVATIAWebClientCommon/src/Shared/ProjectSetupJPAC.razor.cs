@@ -6,7 +6,6 @@ using Blazored.Modal;
 using Blazored.Modal.Services;
 using Blazored.Toast.Services;
 using MELVATIA.Infrastructure.Dtos.JPAC;
-using MELVATIA.Model.JPAC.Enums;
 using MELVATIA.Model.JPAC.SerializedObjects;
 using MELVATIA.Web.Client.Common.FormControls;
 using MELVATIA.Web.Client.Common.Helpers;

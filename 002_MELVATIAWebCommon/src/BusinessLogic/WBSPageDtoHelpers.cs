@@ -10,14 +10,14 @@ public static class WBSPageDtoHelpers
 {
     public static void AssignWBSChangeTaskIds(this WBSPageDto dto)
     {
-        // This is an inner join on task number. Tasks without changes are dropped, and a task
-        // number shared by several changes gives one pair per change.
+        // Inner join on task number: each change still without a task id (0) takes the id of its
+        // task. Changes whose number matches no task keep 0.
         dto.Dto.WBSTasks
             .Join(dto.ChangeDto.Data.Changes,
                 wbsTask => wbsTask.WBSTaskNumber, wbsChange => wbsChange.WBSTaskNumber,
                 (wbsTask, wbsChange) => new { wbsTask, wbsChange })
             .Where(l => l.wbsChange.WBSTaskId == 0)
             .Select(l => new { l.wbsTask, l.wbsChange })
-            .ToList();
+            .ToList().ForEach(l => l.wbsChange.WBSTaskId = l.wbsTask.WBSTaskId);
     }
 }

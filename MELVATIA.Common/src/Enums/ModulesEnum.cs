@@ -1,0 +1,7 @@
+namespace MELVATIA.Common.Enums;
+
+public enum ModulesEnum
+{
+    JPAC,
+    TPAC,
+}

@@ -1,0 +1,5 @@
+namespace MELVATIA.Common.OwnedTypes;
+
+public class ChartSettings
+{
+}

@@ -1,0 +1,6 @@
+namespace MELVATIA.Common.SerializedObjects;
+
+public class ModuleData
+{
+    public bool IsActive { get; set; }
+}

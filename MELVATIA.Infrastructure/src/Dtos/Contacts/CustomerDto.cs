@@ -1,0 +1,6 @@
+namespace MELVATIA.Infrastructure.Dtos.Contacts;
+
+public class CustomerDto
+{
+    public string Name { get; set; }
+}

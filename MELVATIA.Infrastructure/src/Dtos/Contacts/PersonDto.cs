@@ -1,0 +1,5 @@
+namespace MELVATIA.Infrastructure.Dtos.Contacts;
+
+public class PersonDto
+{
+}

@@ -1,0 +1,5 @@
+namespace MELVATIA.Infrastructure.Dtos;
+
+public class DivisionDto
+{
+}

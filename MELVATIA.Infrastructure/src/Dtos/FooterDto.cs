@@ -1,0 +1,6 @@
+namespace MELVATIA.Infrastructure.Dtos;
+
+public class FooterDto
+{
+    public List<VersionDto> Versions { get; set; }
+}

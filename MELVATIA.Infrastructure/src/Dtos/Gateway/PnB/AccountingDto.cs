@@ -1,0 +1,5 @@
+namespace MELVATIA.Infrastructure.Dtos.Gateway.PnB;
+
+public class AccountingDto
+{
+}

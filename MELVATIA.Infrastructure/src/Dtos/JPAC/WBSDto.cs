@@ -1,0 +1,6 @@
+namespace MELVATIA.Infrastructure.Dtos.JPAC;
+
+public class WBSDto
+{
+    public List<WBSTaskDto> WBSTasks { get; set; }
+}

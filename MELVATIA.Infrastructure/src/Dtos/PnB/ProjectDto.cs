@@ -1,0 +1,6 @@
+namespace MELVATIA.Infrastructure.Dtos.PnB;
+
+public class ProjectDto
+{
+    public DateTime? ExpectedStartDate { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace MELVATIA.Infrastructure.Dtos.PnB.Proposals;
+
+public class CreateProposalDto
+{
+}

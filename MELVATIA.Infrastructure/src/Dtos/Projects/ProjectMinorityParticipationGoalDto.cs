@@ -1,0 +1,5 @@
+namespace MELVATIA.Infrastructure.Dtos.Projects;
+
+public class ProjectMinorityParticipationGoalDto
+{
+}

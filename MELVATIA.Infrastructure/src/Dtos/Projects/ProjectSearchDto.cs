@@ -1,0 +1,6 @@
+namespace MELVATIA.Infrastructure.Dtos.Projects;
+
+public class ProjectSearchDto
+{
+    public string SearchText { get; set; }
+}

@@ -1,0 +1,8 @@
+using MELVATIA.Common.Enums;
+
+namespace MELVATIA.Infrastructure.Dtos.Projects;
+
+public class ProjectStatusUpdateDto
+{
+    public ProjectStatusTypeEnum ProjectStatusTypeId { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace MELVATIA.Infrastructure.Dtos.Reports;
+
+public class BurnDownReportFiltersDto
+{
+}

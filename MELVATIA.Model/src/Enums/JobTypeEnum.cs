@@ -1,0 +1,11 @@
+namespace MELVATIA.Model.Enums;
+
+public enum JobTypeEnum
+{
+    ProjectManager,
+    AssistantProjectManager,
+    Estimator,
+    AssistantEstimator,
+    ProjectCoordinator,
+    FieldLeader,
+}

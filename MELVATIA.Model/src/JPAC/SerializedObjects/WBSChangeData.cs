@@ -1,0 +1,6 @@
+namespace MELVATIA.Model.JPAC.SerializedObjects;
+
+public class WBSChangeData
+{
+    public List<WBSTaskChange> Changes { get; set; }
+}

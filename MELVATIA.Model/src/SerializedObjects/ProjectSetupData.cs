@@ -1,0 +1,6 @@
+namespace MELVATIA.Model.SerializedObjects;
+
+public class ProjectSetupData
+{
+    public List<ProjectTypeData>? ProjectTypes { get; set; }
+}

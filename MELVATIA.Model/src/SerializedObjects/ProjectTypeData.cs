@@ -1,0 +1,6 @@
+namespace MELVATIA.Model.SerializedObjects;
+
+public class ProjectTypeData
+{
+    public bool IsChecked { get; set; }
+}

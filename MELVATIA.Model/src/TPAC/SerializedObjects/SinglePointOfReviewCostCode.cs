@@ -1,0 +1,5 @@
+namespace MELVATIA.Model.TPAC.SerializedObjects;
+
+public class SinglePointOfReviewCostCode
+{
+}

@@ -6,7 +6,6 @@ using System.Web;
 using Blazored.Typeahead;
 using MELVATIA.Infrastructure.Dtos.Reports;
 using MELVATIA.Web.Client.Common.Modals;
-using MELVATIA.Web.Client.Common.WPM;
 
 namespace MELVATIA.Web.Client.Common
 {

@@ -873,7 +873,8 @@ public class ChangeLogCard : ComponentBase, IDisposable
             builder.AddAttribute(179, "ChangeTracking", false);
             builder.AddAttribute(180, "ValidationFor", (Expression<Func<bool>>)(() => Dto.ShowMarkupByPercent));
             builder.AddAttribute(181, "Value", Dto.ShowMarkupByPercent);
-            builder.AddAttribute(182, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => Dto.ShowMarkupByPercent = value));
+            // Mend: goes through the card's own setter, so both markup figures are recalculated.
+            builder.AddAttribute(182, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => ShowMarkupByPercent = value));
             builder.AddAttribute(183, "ValueExpression", (Expression<Func<bool>>)(() => Dto.ShowMarkupByPercent));
             builder.AddAttribute(184, "ChildContent", (RenderFragment)BuildMarkupTypeOptions);
             builder.CloseComponent();

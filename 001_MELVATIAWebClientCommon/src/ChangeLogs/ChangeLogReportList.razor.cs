@@ -21,10 +21,11 @@ public partial class ChangeLogReportList
 
     private decimal Total { get; set; }
 
-    protected override void OnInitialized()
+    protected override void OnParametersSet()
     {
-        // list may still be null here, so Total starts at 0.
-        RecalculateTotal();
+        // Mend: recomputed whenever parameters are set, so a list that arrives after the first
+        // render is totalled too (under the status selection already made).
+        RecalculateTotal(StatusFilters?.Selected?.Count > 0 ? StatusFilters.Selected.Select(s => s!.Value).ToArray() : null);
     }
 
     private async Task PopulateFilterText()

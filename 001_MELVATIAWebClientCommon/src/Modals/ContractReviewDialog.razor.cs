@@ -16,7 +16,6 @@ using MELVATIA.Web.Client.Common.Helpers;
 using MELVATIA.Web.Client.Common.Services;
 using MELVATIA.Web.Client.Common.Shared;
 using MELVATIA.Web.Common;
-using MELVATIA.Web.Common.FormControls;
 using MELVATIA.Web.Common.Services;
 using MELVATIA.Web.Common.UserIdentity;
 using FluentValidation;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using MELVATIA.Infrastructure.Dtos;
+using TPAC = MELVATIA.Infrastructure.Dtos.TPAC;
 using MELVATIA.Web.Common;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;

@@ -1,0 +1,8 @@
+namespace MELVATIA.Web.Client.Common.Enums
+{
+    public enum LogoSizeEnum
+    {
+        Default,
+        LineItem
+    }
+}

@@ -241,10 +241,10 @@ namespace MELVATIA.Web.Client.Common.Modals
 
                 // Validation runs against the editable copy, not the loaded original.
                 editContext = new EditContext(Dto);
-            }
 
-            // This fills in the totals before the first render that shows data.
-            CalculateFinancialWorkTypeBreakdown();
+                // This fills in the totals before the first render that shows data.
+                CalculateFinancialWorkTypeBreakdown();
+            }
 
         }
 

@@ -29,14 +29,7 @@ public static class Statuses
     /// Pipeline and backlog together: the projects the team is working on, so a lead project
     /// manager is required.
     /// </summary>
-    public static readonly ProjectStatusTypeEnum[] PnBStatuses =
-    {
-        ProjectStatusTypeEnum.Draft,
-        ProjectStatusTypeEnum.Submitted,
-        ProjectStatusTypeEnum.PrebackLog,
-        ProjectStatusTypeEnum.Awarded,
-        ProjectStatusTypeEnum.Active,
-    };
+    public static readonly ProjectStatusTypeEnum[] PnBStatuses = PipelineStatuses.Concat(BacklogStatuses).ToArray();
 
     /// <summary>
     /// From the signed contract on, including finished work; the contract fields are required.
@@ -53,25 +46,13 @@ public static class Statuses
     /// JPAC tracks contracted work: its menu shows from the signed contract on, so the WBS can be
     /// set up before work starts and the figures stay readable afterwards.
     /// </summary>
-    public static readonly ProjectStatusTypeEnum[] JPACStatuses =
-    {
-        ProjectStatusTypeEnum.Awarded,
-        ProjectStatusTypeEnum.Active,
-        ProjectStatusTypeEnum.Closeout,
-        ProjectStatusTypeEnum.Complete,
-    };
+    public static readonly ProjectStatusTypeEnum[] JPACStatuses = PostContractStatuses;
 
     /// <summary>
     /// TPAC is switched on in the contract review, so its reviews exist from the signed contract
     /// on.
     /// </summary>
-    public static readonly ProjectStatusTypeEnum[] TPACStatuses =
-    {
-        ProjectStatusTypeEnum.Awarded,
-        ProjectStatusTypeEnum.Active,
-        ProjectStatusTypeEnum.Closeout,
-        ProjectStatusTypeEnum.Complete,
-    };
+    public static readonly ProjectStatusTypeEnum[] TPACStatuses = PostContractStatuses;
 
     /// <summary>
     /// The contract review only decides what is in the contract: Included or still Pending.

@@ -32,6 +32,7 @@ public class ExampleAuthenticationStateProvider : AuthenticationStateProvider
         var claims = UserClaimBuilder.GenerateClaimsServer(user, new List<Role>(), null);
         claims.Add(new Claim("sub", $"{user.UserId}", ClaimValueTypes.Integer));
         claims.Add(new Claim("email", section["Email"]!));
+        claims.Add(new Claim(ClaimTypes.Name, $"{user.FirstName} {user.LastName}"));
         claims.AddRange(section.GetSection("Roles").Get<string[]>()!.Select(role => new Claim(ClaimTypes.Role, role)));
         SetUser(new ClaimsPrincipal(new ClaimsIdentity(claims, "example")), $"{user.UserId}");
     }

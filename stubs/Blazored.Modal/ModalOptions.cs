@@ -4,10 +4,10 @@ namespace Blazored.Modal;
 /// <summary>How a dialog shown through <see cref="Services.IModalService"/> is presented.</summary>
 public class ModalOptions
 {
-    /// <summary>The host draws nothing around the dialog; the dialog draws its own chrome.</summary>
+    /// <summary>The dialog draws its own chrome. Every caller sets it; the host draws nothing around a dialog.</summary>
     public bool UseCustomLayout { get; set; }
 
-    /// <summary>A click on the overlay does not cancel the dialog.</summary>
+    /// <summary>Set by callers; the host draws no overlay, so nothing reads it.</summary>
     public bool DisableBackgroundCancel { get; set; }
 
     public ModalPosition Position { get; set; }

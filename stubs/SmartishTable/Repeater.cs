@@ -33,26 +33,23 @@ namespace SmartishTable
                 return;
             }
             RenderFragment<RepeaterContext> template = RowTemplate ?? ItemTemplate ?? ChildContent;
-            for (int i = 0; i < rows.Count; i++)
+            foreach (TItem row in rows)
             {
-                builder.AddContent(1, template, new RepeaterContext(rows[i], i));
+                builder.AddContent(1, template, new RepeaterContext(row));
             }
         }
 
         /// <summary>
-        /// One row: the item and its position in DisplayList.
+        /// One row of DisplayList.
         /// </summary>
         public class RepeaterContext
         {
-            internal RepeaterContext(TItem item, int index)
+            internal RepeaterContext(TItem item)
             {
                 Item = item;
-                Index = index;
             }
 
             public TItem Item { get; }
-
-            public int Index { get; }
         }
     }
 }

@@ -56,19 +56,11 @@ namespace SmartishTable
         }
 
         /// <summary>
-        /// Adds the item to the caller's own Items list: at the end when push is true, else at the
-        /// start.
+        /// Adds the item at the end of the caller's own Items list. The only caller pushes.
         /// </summary>
         public void Add(TItem item, bool push)
         {
-            if (push)
-            {
-                Source.Add(item);
-            }
-            else
-            {
-                Source.Insert(0, item);
-            }
+            Source.Add(item);
             Refresh();
         }
 

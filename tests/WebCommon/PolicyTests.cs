@@ -25,7 +25,7 @@ public class PolicyTests
 
     [Theory]
     [InlineData("ContactAddEditDelete", PoliciesEnum.ContactView, true)]
-    [InlineData("ContactView", PoliciesEnum.ContactAdd, false)]
+    [InlineData("CompanyEdit", PoliciesEnum.CompanyAdd, false)]
     [InlineData("PnBReportsViewAssigned", PoliciesEnum.PnBReportsViewAny, true)]
     [InlineData("PnBReportsViewAll", PoliciesEnum.PnBReportsViewAny, true)]
     [InlineData("PnBDashboardChartsAll", PoliciesEnum.PnBReportsViewAny, false)]

@@ -1,7 +1,7 @@
 namespace MELVATIA.Common.UserIdentity;
 
 /// <summary>
-/// The permission flags of a user, one per policy (see PoliciesEnum).
+/// The permission flags of a user. Each PoliciesEnum policy reads the flag named like it.
 /// </summary>
 public class UserPolicies
 {

@@ -54,7 +54,7 @@ namespace MELVATIA.Web.Client.Common.ChangeLogs.Filters
         {
             // Null entries in the selection are ignored, so a selection holding only nulls counts
             // as no tag chosen.
-            if (Selected is not null && Selected.Where(w => w != null).Count() > 0)
+            if (Selected is not null && Selected.Where(w => w is not null).Count() > 0)
             {
                 // An entry matches when any of its TagIds equals a selected TagId, e.g. tags {3,
                 // 7} against selected {7, 9} match on 7. Entries with null ProjectTags never

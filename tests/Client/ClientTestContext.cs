@@ -1,8 +1,16 @@
+using System.Security.Claims;
 using Blazored.Modal;
 using Blazored.Toast;
 using Bunit;
+using MELVATIA.Common.Enums;
 using MELVATIA.Infrastructure.UserIdentity;
+using MELVATIA.Model;
+using MELVATIA.Model.UserIdentity;
 using MELVATIA.Web.Client.Common.Services;
+using MELVATIA.Web.Common.UserIdentity;
+using MELVATIA.Web.Common.UserIdentity.Policies;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -30,5 +38,35 @@ public abstract class ClientTestContext : BunitContext
         Services.AddSingleton<UserPermissionService>();
         Services.AddSingleton(new HttpClient { BaseAddress = new Uri("http://api/") });
         Services.AddScoped<CommonAuthorizedClient>();
+    }
+
+    /// <summary>
+    /// Signs a user in as the example's sign-in stand-in does: claims from GenerateClaimsServer, the
+    /// roles, the app's policies, the permission service set up, token = user id.
+    /// </summary>
+    protected ClaimsPrincipal SignIn(Company? company, params string[] roles)
+    {
+        var user = new User { UserId = 1, FirstName = "Dana", LastName = "Reyes", CompanyId = company?.Id ?? 0, Company = company };
+        var claims = UserClaimBuilder.GenerateClaimsServer(user, new List<Role>(), null);
+        claims.Add(new Claim("sub", "1", ClaimValueTypes.Integer));
+
+        var auth = AddAuthorization();
+        auth.SetAuthorized("Dana Reyes");
+        auth.SetRoles(roles);
+        auth.SetClaims(claims.ToArray());
+        Services.AddAuthorizationCore(o =>
+        {
+            foreach (var p in Enum.GetValues<PoliciesEnum>())
+                o.AddPolicy(p.ToString(), b => b.Requirements.Add(new PolicyRequired(p)));
+        });
+        Services.AddSingleton<IAuthorizationPolicyProvider, DefaultAuthorizationPolicyProvider>();
+        Services.AddSingleton<IAuthorizationService, DefaultAuthorizationService>();
+        Services.AddSingleton<IAuthorizationHandler, PolicyChecker>();
+
+        var principal = Services.GetRequiredService<AuthenticationStateProvider>().GetAuthenticationStateAsync().Result.User;
+        var permissions = Services.GetRequiredService<UserPermissionService>();
+        permissions.Setup(new UserClaimBuilder(principal));
+        permissions.Token = "1";
+        return principal;
     }
 }

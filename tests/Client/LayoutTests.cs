@@ -4,45 +4,17 @@ using Blazored.Modal;
 using Bunit;
 using MELVATIA.Common.Enums;
 using MELVATIA.Infrastructure.Dtos.Projects;
-using MELVATIA.Infrastructure.UserIdentity;
 using MELVATIA.Model;
-using MELVATIA.Model.UserIdentity;
 using MELVATIA.Web.Client.Common.Layouts;
 using MELVATIA.Web.Common.UserIdentity;
-using MELVATIA.Web.Common.UserIdentity.Policies;
-using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Authorization;
-using Microsoft.Extensions.DependencyInjection;
 
 namespace MELVATIA.Tests.Client;
 
 public class LayoutTests : ClientTestContext
 {
-    /// <summary>Signs the user in as the app does: claims from UserClaimBuilder, roles, the app's policies, the permission service set up.</summary>
-    private ClaimsPrincipal SignIn(int companyId, bool jpac, params string[] roles)
-    {
-        var auth = AddAuthorization();
-        var user = new User
-        {
-            UserId = 7, FirstName = "Ann", LastName = "Lee", CompanyId = companyId,
-            Company = companyId > 0 ? new Company { Id = companyId, Name = "Acme", CompanySettingsData = "{\"Modules\":{\"JPAC\":{\"IsActive\":" + (jpac ? "true" : "false") + "}}}" } : null,
-        };
-        auth.SetAuthorized("Ann");
-        auth.SetRoles(roles);
-        auth.SetClaims(UserClaimBuilder.GenerateClaimsServer(user, new List<Role>(), null).ToArray());
-        Services.AddAuthorizationCore(o =>
-        {
-            foreach (var p in Enum.GetValues<PoliciesEnum>())
-                o.AddPolicy(p.ToString(), b => b.Requirements.Add(new PolicyRequired(p)));
-        });
-        Services.AddSingleton<IAuthorizationPolicyProvider, DefaultAuthorizationPolicyProvider>();
-        Services.AddSingleton<IAuthorizationService, DefaultAuthorizationService>();
-        Services.AddSingleton<IAuthorizationHandler, PolicyChecker>();
-        var principal = Services.GetRequiredService<AuthenticationStateProvider>().GetAuthenticationStateAsync().Result.User;
-        Services.GetRequiredService<UserPermissionService>().Setup(new UserClaimBuilder(principal));
-        return principal;
-    }
+    private ClaimsPrincipal SignIn(int companyId, bool jpac, params string[] roles) => SignIn(
+        companyId > 0 ? new Company { Id = companyId, Name = "Acme", CompanySettingsData = "{\"Modules\":{\"JPAC\":{\"IsActive\":" + (jpac ? "true" : "false") + "}}}" } : null, roles);
 
     private static string Norm(string s) => Regex.Replace(s, @"\s+", " ").Trim();
 

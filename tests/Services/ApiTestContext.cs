@@ -1,15 +1,10 @@
 using System.Net;
-using System.Security.Claims;
 using System.Text.Json;
-using Bunit;
 using MELVATIA.Common.Enums;
 using MELVATIA.Common.SerializedObjects;
-using MELVATIA.Infrastructure.UserIdentity;
 using MELVATIA.Model;
-using MELVATIA.Model.UserIdentity;
 using MELVATIA.Tests.Client;
 using MELVATIA.Web.Common;
-using MELVATIA.Web.Common.UserIdentity;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -49,23 +44,10 @@ public abstract class ApiTestContext : ClientTestContext
         Services.AddSingleton<IWebAssemblyHostEnvironment>(new HostEnvironment());
     }
 
-    /// <summary>Signs a user in as the example's sign-in stand-in does: claims from GenerateClaimsServer, token = user id.</summary>
     protected void SignIn(params string[] roles)
     {
         var settings = new CompanySettingsData { Modules = new() { [ModulesEnum.JPAC] = new(), [ModulesEnum.TPAC] = new() } };
-        var user = new User { UserId = 1, FirstName = "Dana", LastName = "Reyes", CompanyId = 1, Company = new Company { Id = 1, Name = "Example Builders", CompanySettingsData = TextJsonSerializer.SerializeJson(settings) } };
-        var claims = UserClaimBuilder.GenerateClaimsServer(user, new List<Role>(), null);
-        claims.Add(new Claim("sub", "1", ClaimValueTypes.Integer));
-
-        var auth = AddAuthorization();
-        auth.SetClaims(claims.ToArray());
-        auth.SetRoles(roles);
-        auth.SetAuthorized("Dana Reyes");
-
-        var principal = new ClaimsPrincipal(new ClaimsIdentity(claims.Concat(roles.Select(r => new Claim(ClaimTypes.Role, r))), "test"));
-        var permissions = Services.GetRequiredService<UserPermissionService>();
-        permissions.Setup(new UserClaimBuilder(principal));
-        permissions.Token = "1";
+        SignIn(new Company { Id = 1, Name = "Example Builders", CompanySettingsData = TextJsonSerializer.SerializeJson(settings) }, roles);
     }
 
     private class HostEnvironment : IWebAssemblyHostEnvironment

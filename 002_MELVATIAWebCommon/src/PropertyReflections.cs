@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Reflection;
@@ -261,12 +262,13 @@ namespace MELVATIA.Web.Common
          {
             if (companyDtoProperties == null)
             {
-               companyDtoProperties = typeof(CompanyDto).GetProperties().ToList();
+               var properties = typeof(CompanyDto).GetProperties().ToList();
                // The company list also holds CompanySettingsData properties, so one name lookup
                // covers both objects. If both types declare a property with the same name, the
                // list holds two entries with that name, and GetCompanyDtoProperty's Single throws
                // for that name.
-               companyDtoProperties.AddRange(typeof(MELVATIA.Common.SerializedObjects.CompanySettingsData).GetProperties());
+               properties.AddRange(typeof(MELVATIA.Common.SerializedObjects.CompanySettingsData).GetProperties());
+               companyDtoProperties = properties;
             }
 
             return companyDtoProperties;
@@ -664,7 +666,7 @@ namespace MELVATIA.Web.Common
       /// own field. Entries are added once and never removed. The type-specific lists above are
       /// kept separately from this cache.
       /// </summary>
-      private static Dictionary<Type, List<PropertyInfo>> propertyInfos;
+      private static ConcurrentDictionary<Type, List<PropertyInfo>> propertyInfos = new ConcurrentDictionary<Type, List<PropertyInfo>>();
 
       /// <summary>
       /// Returns the cached public property list for the given type and creates the entry on first
@@ -674,12 +676,12 @@ namespace MELVATIA.Web.Common
       {
          if (propertyInfos == null)
          {
-            propertyInfos = new Dictionary<Type, List<PropertyInfo>>();
+            propertyInfos = new ConcurrentDictionary<Type, List<PropertyInfo>>();
          }
 
          if (!propertyInfos.ContainsKey(type))
          {
-            propertyInfos.Add(type, type.GetProperties().ToList());
+            propertyInfos.TryAdd(type, type.GetProperties().ToList());
          }
 
          return propertyInfos[type];
@@ -716,11 +718,12 @@ namespace MELVATIA.Web.Common
             {
                // The fully qualified name is required because several namespaces imported here
                // each define a type called ProjectDto.
-               jpacProjectDtoProperties = typeof(MELVATIA.Infrastructure.Dtos.JPAC.ProjectDto).GetProperties().ToList();
+               var properties = typeof(MELVATIA.Infrastructure.Dtos.JPAC.ProjectDto).GetProperties().ToList();
                // The JPAC project list also holds ProjectData properties. A name that appears in
                // both types makes GetJPACProjectDtoProperty throw, because Single needs exactly
                // one match.
-               jpacProjectDtoProperties.AddRange(typeof(Model.JPAC.SerializedObjects.ProjectData).GetProperties());
+               properties.AddRange(typeof(Model.JPAC.SerializedObjects.ProjectData).GetProperties());
+               jpacProjectDtoProperties = properties;
             }
 
             return jpacProjectDtoProperties;
@@ -980,11 +983,12 @@ namespace MELVATIA.Web.Common
          {
             if (singlePointOfReviewDtoProperties == null)
             {
-               singlePointOfReviewDtoProperties = typeof(ProjectSinglePointOfReviewDto).GetProperties().ToList();
+               var properties = typeof(ProjectSinglePointOfReviewDto).GetProperties().ToList();
                // The single point of review list also holds SinglePointOfReviewData properties. A
                // property name present in both types makes GetSinglePointOfReviewDtoProperties
                // throw, because Single needs exactly one match.
-               singlePointOfReviewDtoProperties.AddRange(typeof(SinglePointOfReviewData).GetProperties().ToList());
+               properties.AddRange(typeof(SinglePointOfReviewData).GetProperties().ToList());
+               singlePointOfReviewDtoProperties = properties;
             }
 
             return singlePointOfReviewDtoProperties;

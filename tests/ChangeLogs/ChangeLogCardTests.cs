@@ -87,4 +87,17 @@ public class ChangeLogCardTests : FormTestContext
         Assert.EndsWith("$425.50", cut.Find("input[id^='UseEstimatedCostBreakdown'] + label").TextContent.Trim());
         Assert.Null(dto.EstimatedCost);
     }
+
+    [Fact]
+    public void StatusSelect_KeepsTheStatusTypeInStep_AndSelectClearsIt()
+    {
+        var dto = ChangeLogData.Log(1, "P-1", "Roof repair", 1000, 10);
+        var cut = RenderCard(dto, ChangeLogCalculationTypeEnum.SubmittedPrice);
+
+        cut.Find("select[id^='CurrentStatusLookupId']").Change("12");
+        Assert.Equal(ChangeLogStatusTypeEnum.Included, dto.CurrentStatus);
+
+        cut.Find("select[id^='CurrentStatusLookupId']").Change("0");
+        Assert.Equal((0, ChangeLogStatusTypeEnum.Pending), (dto.CurrentStatusLookupId, dto.CurrentStatus));
+    }
 }

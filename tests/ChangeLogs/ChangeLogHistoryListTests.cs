@@ -43,6 +43,7 @@ public class ChangeLogHistoryListTests : FormTestContext
     [InlineData("2024-02-01", "", new[] { "Bob Stone", "Cid Ray" })]
     [InlineData("", "2024-02-01", new[] { "Ann Lee" })]
     [InlineData("2024-02-01", "2024-03-01", new[] { "Cid Ray" })]
+    [InlineData("2024-02-10", "2024-02-10", new[] { "Cid Ray" })]
     public void DateFilters_KeepEntriesInTheRange(string start, string end, string[] shown)
     {
         var cut = RenderHistory();

@@ -50,6 +50,9 @@ public class HelpersTests : ClientTestContext
         var cut = Render<Tracker>(p => p.Add(c => c.Dto, Change("Cost", "4.004", "4.009")));
 
         Assert.Equal("", cut.Markup.Trim());
+
+        cut.Render(p => p.Add(c => c.Dto, Change("Cost", "4", "5")));
+        Assert.Equal(("4", "5"), (cut.Find("s").TextContent, cut.Find("span").TextContent));
     }
 
     private static MELVATIA.Common.SerializedObjects.PropertyChangeTracker Change(string name, string? from, string? to) => new()

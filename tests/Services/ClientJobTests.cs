@@ -64,6 +64,14 @@ public class ClientJobTests : ApiTestContext
         Assert.Contains("Project # 24-1001", cut.Find(".header-container").TextContent);
         Assert.False(layout.IsReadonly);
         Assert.Contains(new ApiDouble.Sent("GET api/projects/5/header", "Bearer 1", ""), Api.Requests);
+
+        await cut.InvokeAsync(() => layout.SetProjectId(0));
+        Assert.Null(layout.Dto);
+        await cut.InvokeAsync(() => layout.SetProjectId(5));
+        Assert.Equal("Harbor Medical Center", layout.Dto?.Name);
+
+        Api.Routes["GET api/projects/6/header"] = _ => throw new HttpRequestException("offline");
+        await Assert.ThrowsAsync<HttpRequestException>(() => cut.InvokeAsync(() => layout.SetProjectId(6)));
     }
 
     [Fact]
@@ -193,6 +201,16 @@ public class ClientJobTests : ApiTestContext
         Assert.False(result.Cancelled);
         Assert.True(stored.ReviewAndAgree);
         Assert.Equal([101, 102], stored.ProjectChangeLogsDto.ChangeLogs.Select(x => x.ChangeLogId));
+    }
+
+    [Fact]
+    public async Task ContractReview_ProjectNotFound_ShowsNoForm()
+    {
+        Api.Routes["GET api/projects/1/contract-review"] = _ => ApiDouble.Ok(null!);
+        var (cut, _) = await OpenContractReview();
+
+        cut.WaitForAssertion(() => Assert.Single(Api.Requests));
+        Assert.Empty(cut.FindAll("form"));
     }
 
     [Fact]

@@ -135,10 +135,10 @@ public class ChangeLogCard : ComponentBase, IDisposable
 
                 // Keeps the status type (Dto.CurrentStatus) in step with the chosen lookup id.
                 // Which fields are required is decided from Dto.CurrentStatus, so the two must
-                // match. Single requires exactly one lookup with this id.
+                // match. The "Select..." option (0) matches no lookup and gives the default type.
                 if (ListDataDto?.ChangeLogStatusTypeLookups != null)
                 {
-                    Dto.CurrentStatus = ListDataDto.ChangeLogStatusTypeLookups.Single(x => x.ChangeLogStatusTypeLookupId == value).ChangeLogStatusTypeId;
+                    Dto.CurrentStatus = ListDataDto.ChangeLogStatusTypeLookups.SingleOrDefault(x => x.ChangeLogStatusTypeLookupId == value)?.ChangeLogStatusTypeId ?? default;
                 }
 
                 ResetCalcTimer();
@@ -854,7 +854,7 @@ public class ChangeLogCard : ComponentBase, IDisposable
         builder.AddAttribute(168, "InputGroupClass", "input-group-sm");
         builder.AddAttribute(169, "PropertyInfo", PropertyReflections.GetChangeLogDtoProperties("EstimatedCost"));
         builder.AddAttribute(170, "OriginalValue", DtoOriginal?.EstimatedCost);
-        builder.AddAttribute(171, "ValidationFor", (Expression<Func<decimal?>>)(() => EstimatedCost));
+        builder.AddAttribute(171, "ValidationFor", (Expression<Func<decimal?>>)(() => Dto.EstimatedCost));
         builder.AddAttribute(172, "Value", EstimatedCost);
         builder.AddAttribute(173, "ValueChanged", EventCallback.Factory.Create<decimal?>(this, value => EstimatedCost = value));
         builder.AddAttribute(174, "ValueExpression", (Expression<Func<decimal?>>)(() => EstimatedCost));

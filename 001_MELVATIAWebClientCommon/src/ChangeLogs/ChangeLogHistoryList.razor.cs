@@ -115,9 +115,8 @@ namespace MELVATIA.Web.Client.Common.ChangeLogs
                 table.OpenComponent<FilterDatesTimes<EntityChangeTrackerDto, DateTimeOffset?>>(42);
                 table.AddAttribute(43, "Field", (Expression<Func<EntityChangeTrackerDto, object>>)(x => x.CreatedDateTime));
                 // The Start and End filters both use CreatedDateTime, with >= and <= operators,
-                // which together give an inclusive range. Because the input picks a date only, the
-                // End bound may stop at that day's first moment, leaving out later changes on the
-                // same day.
+                // which together give an inclusive range. The input picks a date only, so the End
+                // bound is moved to that day's last moment, keeping later changes on the same day.
                 table.AddAttribute(44, "Operator", DateTimeOperators.GreaterThanOrEqual);
                 table.AddAttribute(45, "ChildContent", (RenderFragment<FilterContext<DateTimeOffset?>>)(filterContext => input =>
                 {
@@ -152,7 +151,7 @@ namespace MELVATIA.Web.Client.Common.ChangeLogs
                     input.AddAttribute(63, "name", "End Date...");
                     input.AddAttribute(64, "class", "form-control form-control-sm");
                     input.AddAttribute(65, "value", BindConverter.FormatValue(filterContext.FilterValue, "yyyy-MM-dd", CultureInfo.InvariantCulture));
-                    input.AddAttribute(66, "onchange", EventCallback.Factory.CreateBinder(this, (DateTimeOffset? value) => filterContext.FilterValue = value, filterContext.FilterValue, "yyyy-MM-dd", CultureInfo.InvariantCulture));
+                    input.AddAttribute(66, "onchange", EventCallback.Factory.CreateBinder(this, (DateTimeOffset? value) => filterContext.FilterValue = value?.AddDays(1).AddTicks(-1), filterContext.FilterValue, "yyyy-MM-dd", CultureInfo.InvariantCulture));
                     input.SetUpdatesAttributeName("value");
                     input.CloseElement();
                 }));

@@ -23,8 +23,8 @@ public partial class ChangeLogReportList
 
     protected override void OnParametersSet()
     {
-        // Mend: recomputed whenever parameters are set, so a list that arrives after the first
-        // render is totalled too (under the status selection already made).
+        // Recomputed whenever parameters are set, so a list that arrives after the first render
+        // is totalled too (under the status selection already made).
         RecalculateTotal(StatusFilters?.Selected?.Count > 0 ? StatusFilters.Selected.Select(s => s!.Value).ToArray() : null);
     }
 

@@ -13,11 +13,11 @@ public class Donut : ComponentBase
     [Parameter]
     public List<DonutChartDto>? Data { get; set; }
     /// <summary>
-    /// Built from ChartId plus the construction tick count, so two charts sharing a ChartId still
+    /// Built from ChartId plus a random suffix, so two charts sharing a ChartId still
     /// get separate DOM ids.
     /// </summary>
     string fullchartId => ChartId + nameSuffix;
-    string nameSuffix = DateTime.UtcNow.Ticks.ToString();
+    string nameSuffix = Guid.NewGuid().ToString("N");
     [Inject] private IJSRuntime jsRuntime { get; set; } = default!;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -16,7 +16,7 @@ namespace MELVATIA.Web.Client.Common.Charts
         public LineChartsDto<DateTime>? Data { get; set; }
 
         string fullchartId => ChartId + nameSuffix;
-        string nameSuffix = DateTime.UtcNow.Ticks.ToString();
+        string nameSuffix = Guid.NewGuid().ToString("N");
 
         [Inject] IJSRuntime jsRuntime { get; set; } = default!;
 

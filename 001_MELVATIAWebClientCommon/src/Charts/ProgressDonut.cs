@@ -15,9 +15,9 @@ public class ProgressDonut : ComponentBase
     [Inject] private IJSRuntime jsRuntime { get; set; } = default!;
     private string fullchartId => ChartId + nameSuffix;
     /// <summary>
-    /// Tick count makes the element id unique per instance when ChartId repeats.
+    /// A random suffix makes the element id unique per instance when ChartId repeats.
     /// </summary>
-    private string nameSuffix = DateTime.UtcNow.Ticks.ToString();
+    private string nameSuffix = Guid.NewGuid().ToString("N");
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {

@@ -70,7 +70,7 @@ namespace MELVATIA.Web.Client.Common.EntityChangeTracking
         double? toNumber;
         double? fromNumber;
 
-        protected override void OnInitialized()
+        protected override void OnParametersSet()
         {
             SetupNumbers();
         }
@@ -81,6 +81,7 @@ namespace MELVATIA.Web.Client.Common.EntityChangeTracking
         /// </summary>
         void SetupNumbers()
         {
+            fromNumber = toNumber = null;
             if (Dto!.From is JsonElement jsonFrom && jsonFrom.ValueKind == JsonValueKind.Number)
                 fromNumber = jsonFrom.GetDouble();
 

@@ -45,10 +45,10 @@ namespace MELVATIA.Web.Client.Common.FormControls
         private bool originalValue;
 
         /// <summary>
-        /// Tick suffix keeps the id distinct between instances sharing a property name, so each
-        /// label's "for" finds its own checkbox.
+        /// A random suffix keeps the id distinct between instances sharing a property name, so
+        /// each label's "for" finds its own checkbox.
         /// </summary>
-        string nameSuffix = DateTime.UtcNow.Ticks.ToString();
+        string nameSuffix = Guid.NewGuid().ToString("N");
 
         protected override void OnInitialized()
         {

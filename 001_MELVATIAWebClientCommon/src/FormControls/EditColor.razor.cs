@@ -29,7 +29,7 @@ namespace MELVATIA.Web.Client.Common.FormControls
 
         private string _predicate;
 
-        string nameSuffix = DateTime.UtcNow.Ticks.ToString();
+        string nameSuffix = Guid.NewGuid().ToString("N");
 
         protected override void OnInitialized()
         {

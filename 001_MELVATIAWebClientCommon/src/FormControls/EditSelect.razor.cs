@@ -56,10 +56,9 @@ public class EditSelect<T> : InputBase<T>
     public string DivContainerCss { get; set; } = "mb-3";
 
     /// <summary>
-    /// The tick count keeps element ids distinct when several controls share a property name. Two
-    /// instances created within the same tick could still get the same id.
+    /// A random suffix keeps element ids distinct when several controls share a property name.
     /// </summary>
-    private string nameSuffix = DateTime.UtcNow.Ticks.ToString();
+    private string nameSuffix = Guid.NewGuid().ToString("N");
 
     [Parameter]
     public T OldValue

@@ -10,7 +10,7 @@ namespace MELVATIA.Web.Client.Common.FormControls;
 public partial class EditText : InputBase<string>
 {
     private string _predicate;
-    private string nameSuffix = DateTime.UtcNow.Ticks.ToString();
+    private string nameSuffix = Guid.NewGuid().ToString("N");
 
     [Parameter]
     public PropertyInfo PropertyInfo { get; set; }

@@ -23,10 +23,10 @@ namespace MELVATIA.Web.Client.Common.FormControls
 
         string? _predicate;
         /// <summary>
-        /// Tick count at construction is appended to ids so several instances on one page get
-        /// distinct element names.
+        /// A random suffix is appended to ids so several instances on one page get distinct
+        /// element names.
         /// </summary>
-        string nameSuffix = DateTime.UtcNow.Ticks.ToString();
+        string nameSuffix = Guid.NewGuid().ToString("N");
 
         protected override void OnInitialized()
         {

@@ -48,8 +48,8 @@ public class MainLayoutSideBarNav : LayoutComponentBase
     public int? ProjectId { get; set; }
     public ProjectHeaderDto? Dto { get; set; } = default!;
     /// <summary>
-    /// Subscribers must be attached before SetProjectId or LoadProjectHeader run, because both
-    /// raise these events directly.
+    /// Subscribers must be attached before SetProjectId or LoadProjectHeader run to hear of them;
+    /// with none attached, the events are skipped.
     /// </summary>
     public event Action DtoUpdated = default!;
     public event Action ProjectIdUpdated = default!;
@@ -122,12 +122,13 @@ public class MainLayoutSideBarNav : LayoutComponentBase
     }
 
     // direct set of id
-    public void SetProjectId(int projectId)
+    public async Task SetProjectId(int projectId)
     {
-        // A zero or negative id clears the header but leaves ProjectId and raises no event.
+        // A zero or negative id clears the header and ProjectId but raises no event.
         if (projectId <= 0)
         {
             Dto = null;
+            ProjectId = null;
             return;
         }
 
@@ -135,11 +136,11 @@ public class MainLayoutSideBarNav : LayoutComponentBase
         if (ProjectId != projectId)
         {
             ProjectId = projectId;
-            ProjectIdUpdated.Invoke();
+            ProjectIdUpdated?.Invoke();
 
-            // The load runs without being awaited, so this method returns before Dto is replaced;
-            // listeners hear of the result through DtoUpdated.
-            LoadProjectHeader();
+            // The load is awaited, so Dto is replaced (or the fetch's failure thrown) before this
+            // method completes; listeners hear of the result through DtoUpdated.
+            await LoadProjectHeader();
         }
     }
 
@@ -152,7 +153,7 @@ public class MainLayoutSideBarNav : LayoutComponentBase
         if (ProjectId.HasValue)
         {
             Dto = await authorizedClient.GetProjectHeader(ProjectId!.Value);
-            DtoUpdated.Invoke();
+            DtoUpdated?.Invoke();
         }
     }
 }

@@ -28,7 +28,7 @@ public class FinancialDisplay : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        if (Dto == null || Dto.FinancialLineItems == null)
+        if (Dto == null || Dto.FinancialLineItems == null || Dto.FinancialLineItems.Count == 0)
         {
             return;
         }

@@ -96,7 +96,7 @@ namespace MELVATIA.Web.Client.Common.ChangeLogs.Filters
             Selected = result;
 
             if (SelectionChanged.HasDelegate)
-                SelectionChanged.InvokeAsync();
+                await SelectionChanged.InvokeAsync();
 
             await Root.Refresh();
         }

@@ -96,7 +96,7 @@ namespace MELVATIA.Web.Client.Common.ChangeLogs.Filters
             // The parent is notified only if it bound SelectionChanged. This happens before the
             // table refreshes.
             if (SelectionChanged.HasDelegate)
-                SelectionChanged.InvokeAsync();
+                await SelectionChanged.InvokeAsync();
 
             await Root.Refresh();
         }

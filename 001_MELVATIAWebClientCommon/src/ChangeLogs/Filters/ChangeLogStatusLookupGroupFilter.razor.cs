@@ -53,10 +53,10 @@ namespace MELVATIA.Web.Client.Common.ChangeLogs.Filters
     {
       Selected = result;
 
-      // Not awaited, so the table refresh below does not wait for listeners, and their failures
-      // are not observed here.
+      // Awaited, so listeners finish before the table refresh below, and their failures surface
+      // here.
       if (SelectionChanged.HasDelegate)
-        _ = SelectionChanged.InvokeAsync();
+        await SelectionChanged.InvokeAsync();
 
       await Root.Refresh(false);
     }

@@ -24,6 +24,7 @@ public abstract class ClientTestContext : BunitContext
     protected ClientTestContext()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
+        DefaultWaitTimeout = TimeSpan.FromSeconds(5); // the typeahead's debounce runs on a timer; on a busy machine its results can take longer than bUnit's 1 s
         Services.AddLogging();
         Services.AddLocalization();
         Services.AddBlazoredModal();

@@ -86,8 +86,8 @@ public class ClientJobTests : ApiTestContext
         cut.Find("input.blazored-typeahead__input").Input("depot");
         cut.WaitForElement(".blazored-typeahead__result").Click();
 
-        Assert.Equal("http://core/project/2", Services.GetRequiredService<NavigationManager>().Uri);
-        Assert.Empty(cut.FindAll(".blazored-typeahead"));
+        cut.WaitForAssertion(() => Assert.Equal("http://core/project/2", Services.GetRequiredService<NavigationManager>().Uri));
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".blazored-typeahead")));
     }
 
     private static List<ChangeLogNoteDto> Notes() =>

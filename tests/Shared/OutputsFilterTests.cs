@@ -35,7 +35,7 @@ public class OutputsFilterTests : FormTestContext
 
         cut.Find(".blazored-typeahead__input").Input("NORTH");
 
-        cut.WaitForAssertion(() => Assert.Equal(["North Office"], Texts(cut, ".blazored-typeahead__result")), TimeSpan.FromSeconds(5));
+        cut.WaitForAssertion(() => Assert.Equal(["North Office"], Texts(cut, ".blazored-typeahead__result")));
     }
 
     [Fact]

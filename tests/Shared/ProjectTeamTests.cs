@@ -60,7 +60,7 @@ public class ProjectTeamTests : FormTestContext
 
         cut.FindAll(".blazored-typeahead__input")[0].Input("KERR");
 
-        cut.WaitForAssertion(() => Assert.Equal(["Gus Kerr"], Texts(cut, ".blazored-typeahead__result")), TimeSpan.FromSeconds(5));
+        cut.WaitForAssertion(() => Assert.Equal(["Gus Kerr"], Texts(cut, ".blazored-typeahead__result")));
     }
 
     [Fact]

@@ -34,7 +34,7 @@ public partial class ChangeLogNotesList : ComponentBase
 
         if (modalResult.Cancelled) return;
 
-        var result = await authorizedClient.DeleteChangeLog(id);
+        var result = await authorizedClient.DeleteChangeLogNote(id);
         if (result > 0)
         {
             var thisDto = list.Where(x => x.ChangeLogNoteId == id).FirstOrDefault();
@@ -85,7 +85,7 @@ public partial class ChangeLogNotesList : ComponentBase
 
         // Soft delete: a deleted note stays in the parameter list with DeletedDateTime set and is
         // filtered out here, so the next render hides it without refetching.
-        var returnList = ((IEnumerable<ChangeLogNoteDto>)list).Where(x => !x.AuditFieldsDto.DeletedDateTime.HasValue);
+        var returnList = list.Where(x => !x.AuditFieldsDto.DeletedDateTime.HasValue);
 
         if (!string.IsNullOrWhiteSpace(listSearch))
         {

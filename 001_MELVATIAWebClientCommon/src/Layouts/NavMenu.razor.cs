@@ -46,8 +46,8 @@ public partial class NavMenu : ComponentBase, IDisposable
     /// </summary>
     protected override async Task OnParametersSetAsync()
     {
-        var user = await authenticationStateTask;
-        userInfo = new UserClaimBuilder(user.User);
+        var state = await authenticationStateTask;
+        userInfo = new UserClaimBuilder(state.User);
 
         // The company heading shows if any company-level view policy is granted.
         // BidLostReasonsView counts here even though the menu has no link for it, so the heading

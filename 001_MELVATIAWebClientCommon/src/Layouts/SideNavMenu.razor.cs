@@ -265,7 +265,7 @@ namespace MELVATIA.Web.Client.Common.Layouts
             if (firstLoad)
             {
                 Layout.ProjectIdUpdated += LayoutProjectIdUpdated;
-                Layout.DtoUpdated += DtoUpdated;
+                Layout.DtoUpdated += LayoutDtoUpdated;
                 firstLoad = false;
             }
         }
@@ -276,7 +276,7 @@ namespace MELVATIA.Web.Client.Common.Layouts
             StateHasChanged();
         }
 
-        private void DtoUpdated()
+        private void LayoutDtoUpdated()
         {
             // This forces blazor to rebuild this component
             StateHasChanged();
@@ -289,7 +289,7 @@ namespace MELVATIA.Web.Client.Common.Layouts
         void IDisposable.Dispose()
         {
             Layout.ProjectIdUpdated -= LayoutProjectIdUpdated;
-            Layout.DtoUpdated -= DtoUpdated;
+            Layout.DtoUpdated -= LayoutDtoUpdated;
         }
     }
 }

@@ -37,7 +37,7 @@ namespace MELVATIA.Web.Client.Common.Services
         public Task<int> EditChangeLogNote(int id, string text) => Send<int>(HttpMethod.Put, $"api/change-log-notes/{id}", json.BuildJsonContent(text));
 
         /// <summary>Deletes the change-log note with this id.</summary>
-        public Task<int> DeleteChangeLog(int id) => Send<int>(HttpMethod.Delete, $"api/change-log-notes/{id}");
+        public Task<int> DeleteChangeLogNote(int id) => Send<int>(HttpMethod.Delete, $"api/change-log-notes/{id}");
 
         public Task<int> SubmitFeedback(FeedbackDto dto) => Send<int>(HttpMethod.Post, "api/feedback", json.BuildJsonContent(dto));
 

@@ -8,7 +8,7 @@ namespace MELVATIA.Web.Common.Services
     /// </summary>
     public class BaseServiceResponseHandler
     {
-        protected static JsonSerializerOptions DefaulJsonSerializertOptions = new JsonSerializerOptions
+        protected static JsonSerializerOptions DefaultJsonSerializerOptions = new JsonSerializerOptions
         {
             PropertyNameCaseInsensitive = true,
             PropertyNamingPolicy = JsonNamingPolicy.CamelCase
@@ -26,7 +26,7 @@ namespace MELVATIA.Web.Common.Services
         {
 
             return new StringContent(
-                   TextJsonSerializer.SerializeJson(obj, DefaulJsonSerializertOptions)!,
+                   TextJsonSerializer.SerializeJson(obj, DefaultJsonSerializerOptions)!,
                    Encoding.UTF8,
                    "application/json");
         }

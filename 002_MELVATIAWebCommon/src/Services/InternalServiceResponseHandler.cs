@@ -21,7 +21,7 @@ namespace MELVATIA.Web.Common.Services
 
             if (responseMessage.IsSuccessStatusCode && stringResponse != null)
             {
-                return TextJsonSerializer.DeserializeJson<T>(stringResponse, DefaulJsonSerializertOptions);
+                return TextJsonSerializer.DeserializeJson<T>(stringResponse, DefaultJsonSerializerOptions);
             }
 
             // For these statuses the server's own body is kept when present and a short label is

@@ -199,13 +199,13 @@ namespace MELVATIA.Web.Client.Common.ChangeLogs
       }
     }
 
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
       if (Dto != null)
       {
-        __builder.OpenComponent<Root<ChangeLogDto>>(0);
-        __builder.AddAttribute(1, "Items", Dto.ChangeLogs);
-        __builder.AddAttribute(2, "ChildContent", (RenderFragment)(tableBuilder =>
+        builder.OpenComponent<Root<ChangeLogDto>>(0);
+        builder.AddAttribute(1, "Items", Dto.ChangeLogs);
+        builder.AddAttribute(2, "ChildContent", (RenderFragment)(tableBuilder =>
         {
           if (ShowFilters)
           {
@@ -462,7 +462,7 @@ namespace MELVATIA.Web.Client.Common.ChangeLogs
             cardBuilder.AddAttribute(145, "ListDataDto", ListData);
             cardBuilder.AddAttribute(146, "UseProposalData", UseProposalData);
             cardBuilder.AddAttribute(147, "UsePreContractData", UsePreContractData);
-            cardBuilder.AddAttribute(148, "UserInfo", (UserClaimModel)userInfo);
+            cardBuilder.AddAttribute(148, "UserInfo", userInfo);
             cardBuilder.AddAttribute(149, "ProposalListDto", Dto.ProposalListDto);
             cardBuilder.AddAttribute(150, "ChangeLogCalculationUpdate", EventCallback.Factory.Create(this, ChangeLogCalculationsUpdateFired));
             cardBuilder.AddAttribute(151, "PossibleAddRow", EventCallback.Factory.Create(this, TriggerNewCardCheck));
@@ -475,8 +475,8 @@ namespace MELVATIA.Web.Client.Common.ChangeLogs
           tableBuilder.CloseComponent();
           tableBuilder.CloseElement();
         }));
-        __builder.AddComponentReferenceCapture(154, value => smartishTable = (Root<ChangeLogDto>)value);
-        __builder.CloseComponent();
+        builder.AddComponentReferenceCapture(154, value => smartishTable = (Root<ChangeLogDto>)value);
+        builder.CloseComponent();
       }
     }
 

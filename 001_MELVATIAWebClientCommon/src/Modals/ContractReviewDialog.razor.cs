@@ -259,7 +259,7 @@ namespace MELVATIA.Web.Client.Common.Modals
                 var modalParams = new ModalParameters();
                 modalParams.Add("MainText", "You must include at least one item in the contract to proceed!");
 
-                var result = await modalService.Show<AlertDialog>("No Items Selected to Contract!", modalParams, new ModalOptions()
+                await modalService.Show<AlertDialog>("No Items Selected to Contract!", modalParams, new ModalOptions()
                 {
                     UseCustomLayout = true
                 }).Result;
@@ -277,7 +277,7 @@ namespace MELVATIA.Web.Client.Common.Modals
             {
                 // The dialog result carries the TPAC project DTO from Dto, not the object returned
                 // by the save call.
-                await BlazoredModal.CloseAsync(ModalResult.Ok<MELVATIA.Infrastructure.Dtos.TPAC.ProjectDto>(Dto.TPACProjectDto));
+                await BlazoredModal.CloseAsync(ModalResult.Ok(Dto.TPACProjectDto));
             }
             else
             {
@@ -294,7 +294,7 @@ namespace MELVATIA.Web.Client.Common.Modals
                 var modalParams = new ModalParameters();
                 modalParams.Add("MainText", "You have unsaved changes that will be discarded.  Are you sure you want to cancel?");
 
-                var reloadConfirmation = await modalService.Show<ConfirmDialog>("Cancel & Discard Changes", modalParams, new ModalOptions()
+                var discardConfirmation = await modalService.Show<ConfirmDialog>("Cancel & Discard Changes", modalParams, new ModalOptions()
                 {
                     UseCustomLayout = true
                 })
@@ -302,7 +302,7 @@ namespace MELVATIA.Web.Client.Common.Modals
 
                 // Cancelled here means the user backed out of discarding, so the review dialog
                 // stays open.
-                if (reloadConfirmation.Cancelled)
+                if (discardConfirmation.Cancelled)
                 {
                     return;
                 }
@@ -323,7 +323,7 @@ namespace MELVATIA.Web.Client.Common.Modals
             List<FinancialLineItemDto> newLineItems = new List<FinancialLineItemDto>();
 
             var filteredChangeLogs = Dto.ProjectChangeLogsDto.ChangeLogs.Where(x => x.CurrentStatus == ChangeLogStatusTypeEnum.Included).ToList();
-            var Z_WorkTypes = Dto.ChangeLogListDataDto.ProjectTypes.ToList();
+            var workTypes = Dto.ChangeLogListDataDto.ProjectTypes.ToList();
 
             // The list is replaced, not appended to, so calling this again after every edit does
             // not pile up duplicate rows.
@@ -341,27 +341,27 @@ namespace MELVATIA.Web.Client.Common.Modals
                 LaborHours = financialsSummations.EstimatedLaborHours
             });
 
-            foreach (WorkTypeLookupDto z_WorkType in Z_WorkTypes)
+            foreach (WorkTypeLookupDto workType in workTypes)
             {
-                var z_WorkTypeItems = filteredChangeLogs.Where(x => x.WorkTypeLookupId == z_WorkType.WorkTypeLookupId);
-                var z_Summations = z_WorkTypeItems.GetAggregateForAllNumericProperties(IEnumerableExtensions.AggregateFunction.Sum, new[] { "CurrentStatus" });
+                var workTypeItems = filteredChangeLogs.Where(x => x.WorkTypeLookupId == workType.WorkTypeLookupId);
+                var workTypeSummations = workTypeItems.GetAggregateForAllNumericProperties(IEnumerableExtensions.AggregateFunction.Sum, new[] { "CurrentStatus" });
 
 
                 // Rows are matched by work type name. If two work types share a name, they use one
                 // row and the later type's sums overwrite the earlier's rather than adding to
                 // them.
-                var financials = newLineItems.Where(x => x.LineItemName == z_WorkType.Name).FirstOrDefault();
+                var financials = newLineItems.Where(x => x.LineItemName == workType.Name).FirstOrDefault();
                 if (financials == null)
                 {
                     financials = new FinancialLineItemDto();
                     newLineItems.Add(financials);
                 }
 
-                financials.LineItemName = z_WorkType.Name;
-                financials.TotalValue = z_Summations.SubmittedPrice;
-                financials.Cost = z_Summations.EstimatedCost;
-                financials.LaborCost = z_Summations.EstimatedLaborCost;
-                financials.LaborHours = z_Summations.EstimatedLaborHours;
+                financials.LineItemName = workType.Name;
+                financials.TotalValue = workTypeSummations.SubmittedPrice;
+                financials.Cost = workTypeSummations.EstimatedCost;
+                financials.LaborCost = workTypeSummations.EstimatedLaborCost;
+                financials.LaborHours = workTypeSummations.EstimatedLaborHours;
             }
 
             Dto.ContractFinancials.FinancialLineItems.AddRange(newLineItems);

@@ -23,7 +23,7 @@ namespace MELVATIA.Web.Client.Common
             
             // Awaiting Result holds the caller until the dialog closes; the returned result is not
             // used.
-            var modal = await modalService.Show<ProjectListingDialog>(title, parameters, new ModalOptions() { UseCustomLayout = true, Position = ModalPosition.Middle }).Result;
+            await modalService.Show<ProjectListingDialog>(title, parameters, new ModalOptions() { UseCustomLayout = true, Position = ModalPosition.Middle }).Result;
         }
     }
 }

@@ -10,7 +10,7 @@ namespace MELVATIA.Web.Client.Common
         protected override void OnInitialized()
         {
             // The current URI is escaped so its own query string stays inside one returnUrl value.
-            Navigation.NavigateTo($"authentication/login?returnUrl={System.Uri.EscapeDataString(Navigation.Uri)}", forceLoad: false);
+            Navigation.NavigateTo($"authentication/login?returnUrl={Uri.EscapeDataString(Navigation.Uri)}", forceLoad: false);
         }
     }
 }

@@ -53,7 +53,7 @@ public static class StringExtensions
         // Non-digits are stripped first, so "555.123.4567" becomes "(555) 123-4567"; any other
         // digit count comes back unformatted.
         return digitsOnly.Length == 10
-            ? System.Convert.ToInt64(digitsOnly).ToString("(###) ###-####")
+            ? Convert.ToInt64(digitsOnly).ToString("(###) ###-####")
             : digitsOnly;
     }
 }

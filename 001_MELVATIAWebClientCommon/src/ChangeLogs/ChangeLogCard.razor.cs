@@ -20,7 +20,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using NumberExtensions = MELVATIA.Web.Common.Extensions.NumberExtensions;
 using PropertyReflections = MELVATIA.Web.Common.PropertyReflections;
 
 namespace MELVATIA.Web.Client.Common.ChangeLogs;
@@ -476,9 +475,7 @@ public class ChangeLogCard : ComponentBase, IDisposable
 
         if (EstimatedCost.HasValue && EstimatedCost != 0 && SubmittedPrice.HasValue)
         {
-            decimal? percent;
-            percent = (SubmittedPrice - EstimatedCost) / EstimatedCost;
-            Dto.MarkupPercent = percent * multiplier;
+            Dto.MarkupPercent = (SubmittedPrice - EstimatedCost) / EstimatedCost * multiplier;
             return true;
         }
 
@@ -873,7 +870,7 @@ public class ChangeLogCard : ComponentBase, IDisposable
             builder.AddAttribute(179, "ChangeTracking", false);
             builder.AddAttribute(180, "ValidationFor", (Expression<Func<bool>>)(() => Dto.ShowMarkupByPercent));
             builder.AddAttribute(181, "Value", Dto.ShowMarkupByPercent);
-            // Mend: goes through the card's own setter, so both markup figures are recalculated.
+            // Goes through the card's own setter, so both markup figures are recalculated.
             builder.AddAttribute(182, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => ShowMarkupByPercent = value));
             builder.AddAttribute(183, "ValueExpression", (Expression<Func<bool>>)(() => Dto.ShowMarkupByPercent));
             builder.AddAttribute(184, "ChildContent", (RenderFragment)BuildMarkupTypeOptions);
@@ -928,9 +925,9 @@ public class ChangeLogCard : ComponentBase, IDisposable
             builder.CloseElement();
             builder.OpenElement(234, "div");
             builder.AddAttribute(235, "class", "form-control-plaintext text-end");
-            builder.AddContent(236, MarkupDollars.HasValue ? NumberExtensions.ToCurrencyString(MarkupDollars) : "No Data");
+            builder.AddContent(236, MarkupDollars.HasValue ? MarkupDollars.ToCurrencyString() : "No Data");
             builder.AddContent(237, " (");
-            builder.AddContent(238, MarkupPercent.HasValue ? NumberExtensions.ToValueString(MarkupPercent) + "%" : "No Data");
+            builder.AddContent(238, MarkupPercent.HasValue ? MarkupPercent.ToValueString() + "%" : "No Data");
             builder.AddContent(239, ")");
             builder.CloseElement();
             builder.CloseElement();
@@ -981,7 +978,7 @@ public class ChangeLogCard : ComponentBase, IDisposable
         builder.AddAttribute(271, "ChangeTracking", false);
         // Read into a local once so the label text and the check above use the same value.
         var breakdownTotalValue = BreakdownTotal;
-        var breakdownText = (breakdownTotalValue.HasValue ? NumberExtensions.ToCurrencyString(breakdownTotalValue.Value) : null) ?? "(N/A)";
+        var breakdownText = (breakdownTotalValue.HasValue ? breakdownTotalValue.Value.ToCurrencyString() : null) ?? "(N/A)";
         builder.AddAttribute(272, "LabelTextOverride", PropertyReflections.GetLabelName(PropertyReflections.GetChangeLogDtoProperties("UseEstimatedCostBreakdown")) + ": " + breakdownText);
         builder.AddAttribute(273, "Value", UseEstimatedCostBreakdown);
         builder.AddAttribute(274, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => UseEstimatedCostBreakdown = value));

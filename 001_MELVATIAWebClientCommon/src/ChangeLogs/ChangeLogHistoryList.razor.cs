@@ -95,11 +95,11 @@ namespace MELVATIA.Web.Client.Common.ChangeLogs
                     input.AddAttribute(31, "type", "text");
                     input.AddAttribute(32, "placeholder", "Search...");
                     input.AddAttribute(33, "class", "form-control form-control-sm");
-                    input.AddAttribute(34, "value", BindConverter.FormatValue(filterContext.FilterValue, (CultureInfo)null));
+                    input.AddAttribute(34, "value", BindConverter.FormatValue(filterContext.FilterValue));
                     // Binds on oninput rather than onchange, so the name filter is applied on each
                     // keystroke. The value is formatted and parsed with a null culture, which
                     // means the current culture.
-                    input.AddAttribute(35, "oninput", EventCallback.Factory.CreateBinder(this, (string value) => filterContext.FilterValue = value, filterContext.FilterValue, (CultureInfo)null));
+                    input.AddAttribute(35, "oninput", EventCallback.Factory.CreateBinder(this, (string value) => filterContext.FilterValue = value, filterContext.FilterValue));
                     input.SetUpdatesAttributeName("value");
                     input.CloseElement();
                 }));

@@ -35,7 +35,7 @@ namespace MELVATIA.Web.Client.Common.EntityChangeTracking
                 }
                 else
                 {
-                    builder.AddContent(5, (object)Dto.From);
+                    builder.AddContent(5, Dto.From);
                 }
                 builder.CloseElement();
             }
@@ -59,7 +59,7 @@ namespace MELVATIA.Web.Client.Common.EntityChangeTracking
                 else
                 {
                     builder.OpenElement(10, "span");
-                    builder.AddContent(11, (object)Dto.To);
+                    builder.AddContent(11, Dto.To);
                     builder.CloseElement();
                 }
             }

@@ -79,7 +79,7 @@ namespace MELVATIA.Web.Client.Common.FormControls
             builder.AddAttribute(7, "checked", BindConverter.FormatValue(CurrentValue));
             // The binder writes the bool straight to CurrentValue, bypassing string parsing, which
             // is why TryParseValueFromString never runs in normal use.
-            builder.AddAttribute(8, "onchange", EventCallback.Factory.CreateBinder(this, new Action<bool>(newValue => CurrentValue = newValue), CurrentValue));
+            builder.AddAttribute(8, "onchange", EventCallback.Factory.CreateBinder(this, newValue => CurrentValue = newValue, CurrentValue));
             // Lets the browser's own checked state update without a rerender fighting it.
             builder.SetUpdatesAttributeName("checked");
             builder.CloseElement();

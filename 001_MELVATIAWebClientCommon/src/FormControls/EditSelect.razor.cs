@@ -205,7 +205,7 @@ public class EditSelect<T> : InputBase<T>
                 validationErrorMessage = null;
                 return true;
             }
-            catch (System.ArgumentException)
+            catch (ArgumentException)
             {
                 // Unknown or empty text yields default(T) without a validation message. For a
                 // nullable enum that default is null; for a plain enum it is the zero member.

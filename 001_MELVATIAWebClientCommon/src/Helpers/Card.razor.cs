@@ -43,11 +43,11 @@ namespace MELVATIA.Web.Client.Common.Helpers
             {
                 if (_showCardBody)
                 {
-                    return "fa-fw fa fa-chevron-down"; ;
+                    return "fa-fw fa fa-chevron-down";
                 }
                 else
                 {
-                    return "fa-fw fa fa-chevron-right"; ;
+                    return "fa-fw fa fa-chevron-right";
                 }
             }
         }

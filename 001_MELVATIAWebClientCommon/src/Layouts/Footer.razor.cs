@@ -104,7 +104,7 @@ public class Footer : ComponentBase
         builder.AddAttribute(46, "style", "cursor: pointer;");
         builder.AddAttribute(47, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, VersionsModal));
         builder.AddAttribute(48, ScopeAttribute);
-        builder.AddContent(49, (string)SharedLocalizer["MELVATIA"]);
+        builder.AddContent(49, SharedLocalizer["MELVATIA"]);
         builder.AddContent(50, " ");
         builder.AddContent(51, GetMELVATIAVersionString());
         builder.CloseElement();

@@ -152,7 +152,7 @@ public class MainLayoutSideBarNav : LayoutComponentBase
     {
         if (ProjectId.HasValue)
         {
-            Dto = await authorizedClient.GetProjectHeader(ProjectId!.Value);
+            Dto = await authorizedClient.GetProjectHeader(ProjectId.Value);
             DtoUpdated?.Invoke();
         }
     }

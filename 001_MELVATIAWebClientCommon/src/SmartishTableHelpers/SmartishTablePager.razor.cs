@@ -57,7 +57,7 @@ public class SmartishTablePager : ComponentBase
 
     public void SetPage(int newPage)
     {
-        this.currentPage = newPage;
+        currentPage = newPage;
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

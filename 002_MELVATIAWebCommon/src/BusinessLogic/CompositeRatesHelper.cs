@@ -40,7 +40,7 @@ namespace MELVATIA.Web.Common.BusinessLogic
                         compositeRate.RECRDeviation = (compositeRate.CompositeRate - recrBaseRate.Value) / recrBaseRate.Value;
                     }
 
-                    //recr deviriðoid: (current_value - base_value) / base_value
+                    //recr deviation: (current_value - base_value) / base_value
                     recrBaseRate = compositeRate.CompositeRate;
                 }
                 else if (compositeRate.Status == CompositeRateStatusEnum.FRECR)

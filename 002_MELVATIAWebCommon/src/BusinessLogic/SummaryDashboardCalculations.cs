@@ -25,8 +25,7 @@ public static class SummaryDashboardCalculations
         if (codeTotal is null or 0) return null;
         // Returns a fraction, not a percent: a task with 20 of its code's 80 hours gives 0.25. A
         // null task BLHB gives null.
-        var result = task.BLHB / codeTotal;
-        return result;
+        return task.BLHB / codeTotal;
     }
 
     /// <summary>

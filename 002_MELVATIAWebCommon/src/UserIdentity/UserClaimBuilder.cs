@@ -376,7 +376,7 @@ public class UserClaimBuilder : UserClaimModel {
   public static List<Claim> GenerateClaimsClient(User user, User? userToImpersonate = null) {
     var idToImpersonate = userToImpersonate ?? user;
     var companyToImpersonate = idToImpersonate.Company ?? idToImpersonate.ImpersonateCompany;
-    var claims = new List<Claim> {
+    return new List<Claim> {
       new("subOriginal", $"{user.UserId}", ClaimValueTypes.Integer),
       new("given_name", idToImpersonate.FirstName, ClaimValueTypes.String),
       new("family_name", idToImpersonate.LastName, ClaimValueTypes.String),
@@ -384,7 +384,6 @@ public class UserClaimBuilder : UserClaimModel {
       new($"{CompanyIdClaimType}{OriginalSuffix}", $"{user.CompanyId ?? -1}", ClaimValueTypes.Integer),
       new(CompanyNameClaimType, $"{companyToImpersonate?.Name ?? "-"}", ClaimValueTypes.String)
     };
-    return claims;
   }
 
   private string UserClaimString(string claimToFind) {

@@ -36,7 +36,7 @@ namespace MELVATIA.Web.Client.Common.ChangeLogs.Filters
             builder.AddAttribute(2, "SearchMethod", new Func<string, Task<IEnumerable<Infrastructure.Dtos.WorkTypeLookupDto>>>(Search));
             builder.AddAttribute(3, "placeholder", "Select...");
             builder.AddAttribute(4, "MaximumSuggestions", 100);
-            builder.AddAttribute(5, "ValuesChanged", EventCallback.Factory.Create<IList<int?>>(this, new Func<IList<int?>, Task>(FilterValuesChanged)));
+            builder.AddAttribute(5, "ValuesChanged", EventCallback.Factory.Create<IList<int?>>(this, FilterValuesChanged));
             builder.AddAttribute(6, "ValuesExpression", (Expression<Func<IList<int?>>>)(() => Selected));
             builder.AddAttribute(7, "ConvertMethod", new Func<Infrastructure.Dtos.WorkTypeLookupDto, int?>(FilterBindConverter));
             builder.AddAttribute(8, "EnableDropDown", true);

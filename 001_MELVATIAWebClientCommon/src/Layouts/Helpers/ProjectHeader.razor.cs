@@ -111,7 +111,7 @@ namespace MELVATIA.Web.Client.Common.Layouts.Helpers
         }
         private void LayoutDtoUpdated()
         {
-            StateHasChanged(); ;
+            StateHasChanged();
         }
         /// <summary>
         /// Removing the handler stops the layout from holding a reference to this component and

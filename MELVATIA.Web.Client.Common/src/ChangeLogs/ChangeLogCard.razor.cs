@@ -1141,7 +1141,7 @@ public class ChangeLogCard : ComponentBase, IDisposable
             builder.OpenComponent<ChangeLogNotesList>(392);
             builder.AddAttribute(393, "list", Dto.Notes);
             // Only the first five notes appear inline; "See All Notes" opens the full list.
-            builder.AddAttribute(394, "ResultsLimit", (int?)5);
+            builder.AddAttribute(394, "ResultsLimit", 5);
             builder.CloseComponent();
             builder.OpenElement(395, "div");
             builder.OpenElement(396, "span");

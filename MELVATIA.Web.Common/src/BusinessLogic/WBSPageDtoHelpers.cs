@@ -17,7 +17,6 @@ public static class WBSPageDtoHelpers
                 wbsTask => wbsTask.WBSTaskNumber, wbsChange => wbsChange.WBSTaskNumber,
                 (wbsTask, wbsChange) => new { wbsTask, wbsChange })
             .Where(l => l.wbsChange.WBSTaskId == 0)
-            .Select(l => new { l.wbsTask, l.wbsChange })
             .ToList().ForEach(l => l.wbsChange.WBSTaskId = l.wbsTask.WBSTaskId);
     }
 }

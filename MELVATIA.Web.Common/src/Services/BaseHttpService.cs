@@ -55,8 +55,7 @@ namespace MELVATIA.Web.Common.Services
 
             if (response.IsSuccessStatusCode)
             {
-                var receivedData = TextJsonSerializer.DeserializeJson<T>(stringResponse, DefaultJsonSerializerOptions);
-                result.Data = receivedData!;
+                result.Data = TextJsonSerializer.DeserializeJson<T>(stringResponse, DefaultJsonSerializerOptions)!;
             }
             else
             {
